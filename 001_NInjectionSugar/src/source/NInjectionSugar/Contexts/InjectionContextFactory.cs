@@ -1,0 +1,4 @@
+namespace NInjectionSugar.Contexts
+{
+    public delegate InjectionContext InjectionContextFactory(InjectionContext previous);
+}

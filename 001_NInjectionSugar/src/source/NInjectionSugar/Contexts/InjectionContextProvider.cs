@@ -1,0 +1,7 @@
+namespace NInjectionSugar.Contexts
+{
+    public interface InjectorContext
+    {
+        object CreateInstance(object key);
+    }
+}

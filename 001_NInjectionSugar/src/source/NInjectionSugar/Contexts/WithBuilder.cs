@@ -1,0 +1,7 @@
+namespace NInjectionSugar.Contexts
+{
+    public interface WithBuilder
+    {
+        WithBuilder With(InjectionContextFactory factory);
+    }
+}

@@ -1,0 +1,7 @@
+namespace NInjectionSugar
+{
+    public interface InjectionFactory
+    {
+        object CreateInstance(InjectionContext context);
+    }
+}

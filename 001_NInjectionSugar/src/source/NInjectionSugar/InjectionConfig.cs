@@ -1,0 +1,4 @@
+namespace NInjectionSugar
+{
+    public delegate void InjectionConfig(InjectionConfigBuilder builder);
+}

@@ -1,0 +1,7 @@
+namespace NInjectionSugar
+{
+    public interface InjectionContext
+    {
+        T ContextByType<T>();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace NInjectionSugar
+{
+    public class InjectionSugarException : Exception
+    {
+        public InjectionSugarException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NInjectionSugar.Scopes
+{
+    public interface Scope
+    {
+        InjectionFactory Scope(InjectionFactory factory);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace NInjectionSugar.Scopes
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class Singleton : Attribute
+    {
+    }
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using OpticalDiskExpAnalyzerStandalone.DataStreaming;
+
+namespace OpticalDiskExpAnalyzer.DataStreaming
+{
+    public abstract class AnalyzeTaskExecutorBase : AnalyzeTaskExecutor
+    {
+        public abstract bool IsAllThreadsStopped { get; }
+
+        private AnalyzeTaskExecutorThreadsStoppedListener threadsStoppedListener;
+
+        public virtual event AnalyzeTaskExecutorThreadsStoppedListener ThreadsStopped
+        {
+            add
+            {
+                threadsStoppedListener += value;
+            }
+            remove
+            {
+                threadsStoppedListener -= value;
+            }
+        }
+
+        public bool CanStopThreadsIfNoTasks { get; set; }
+
+        public void PostTask(VirtualFile fileName, AnalyzeCallback callback)
+        {
+            PostTask(new Task(fileName, callback));
+        }
+
+        protected void PostTask(Task task)
+        {
+            lock (lockObject)
+            {
+                tasks.Enqueue(task);
+                System.Threading.Monitor.Pulse(lockObject);
+            }
+        }
+
+        protected readonly Queue<Task> tasks = new Queue<Task>();
+        protected readonly object lockObject = new object();
+
+        protected class Task
+        {
+            public readonly VirtualFile fileName;
+            public readonly AnalyzeCallback callback;
+
+            public Task(VirtualFile fileName, AnalyzeCallback callback)
+            {
+                this.fileName = fileName;
+                this.callback = callback;
+            }
+        }
+    }
+}

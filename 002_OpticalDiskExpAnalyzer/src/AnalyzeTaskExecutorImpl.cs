@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using OpticalDiskExpAnalyzer.PeakAnalyzer;
+
+namespace OpticalDiskExpAnalyzer.DataStreaming
+{
+    public class AnalyzeTaskExecutorImpl : AnalyzeTaskExecutorBase
+    {
+        private int runningThreads;
+        private AnalyzeTaskExecutorThreadsStoppedListener threadsStoppedListener;
+
+        public AnalyzeTaskExecutorImpl(IEnumerable<ReaderAndAnalyzerFactory> factories)
+        {
+            foreach (var factory in factories)
+            {
+                var factory1 = factory;
+                new System.Threading.Thread(() =>
+                {
+                    runningThreads++;
+                    try
+                    {
+                        try
+                        {
+                            while (tasks.Count > 0 || !CanStopThreadsIfNoTasks)
+                            {
+                                if (tasks.Count == 0)
+                                {
+                                    lock (lockObject)
+                                    {
+                                        System.Threading.Monitor.Wait(lockObject);
+                                    }
+                                }
+
+                                while (tasks.Count > 0)
+                                {
+                                    Task task;
+                                    lock (lockObject)
+                                    {
+                                        task = tasks.Dequeue();
+                                    }
+                                    try
+                                    {
+                                        var analyzer = factory1.CreateAnalyzer(task.fileName.Stream);
+                                        analyzer.ReadAndAnalyze();
+                                        task.callback(new AnalyzeResultImpl(analyzer));
+                                    }
+                                    catch
+                                    {
+                                        PostTask(task);
+                                        throw;
+                                    }
+                                }
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            LoggerInstance.Logger.LogError("Task executor", e);
+                        }
+                    }
+                    finally
+                    {
+                        runningThreads--;
+                        if (runningThreads == 0 && threadsStoppedListener != null) threadsStoppedListener();
+                        if (runningThreads < 0) throw new Exception("Stopped threads > started threads?");
+                    }
+                }).Start();
+            }
+        }
+
+        public override event AnalyzeTaskExecutorThreadsStoppedListener ThreadsStopped
+        {
+            add { threadsStoppedListener += value; }
+            remove { threadsStoppedListener -= value; }
+        }
+
+        public override bool IsAllThreadsStopped
+        {
+            get { return runningThreads == 0; }
+        }
+
+        private class AnalyzeResultImpl : AnalyzeResult
+        {
+            private readonly ReaderAndAnalyzer analyzer;
+
+            public AnalyzeResultImpl(ReaderAndAnalyzer analyzer)
+            {
+                this.analyzer = analyzer;
+            }
+
+            public double Average
+            {
+                get { return analyzer.Average(); }
+            }
+
+            public double StandardDeviation
+            {
+                get { return analyzer.StandardDeviation(); }
+            }
+
+            public int PointCount
+            {
+                get { return analyzer.PointCount(); }
+            }
+        }
+    }
+}

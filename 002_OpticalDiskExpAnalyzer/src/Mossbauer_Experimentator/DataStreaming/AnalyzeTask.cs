@@ -1,0 +1,4 @@
+namespace OpticalDiskExpAnalyzer.DataStreaming
+{
+    public delegate void AnalyzeCallback(AnalyzeResult analyzer);
+}

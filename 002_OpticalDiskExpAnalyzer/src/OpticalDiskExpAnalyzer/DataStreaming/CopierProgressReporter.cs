@@ -1,0 +1,4 @@
+namespace OpticalDiskExpAnalyzer.DataStreaming
+{
+    public delegate void CopierProgressReporter(string fromPath, string toPath, int currentFile, int totalFiles);
+}

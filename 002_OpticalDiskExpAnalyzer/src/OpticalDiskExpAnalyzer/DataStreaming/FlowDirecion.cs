@@ -1,0 +1,8 @@
+namespace OpticalDiskExpAnalyzer.DataStreaming
+{
+    public enum FlowDirection
+    {
+        FORWARD,
+        BACKWARD
+    }
+}

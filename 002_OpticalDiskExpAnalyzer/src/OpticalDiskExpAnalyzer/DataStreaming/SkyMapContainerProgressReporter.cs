@@ -1,0 +1,4 @@
+namespace OpticalDiskExpAnalyzer.DataStreaming
+{
+    public delegate void SkyMapContainerProgressReporter(int currentIteration, int allIterations);
+}

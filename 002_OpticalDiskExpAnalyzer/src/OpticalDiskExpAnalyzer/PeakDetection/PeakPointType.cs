@@ -1,0 +1,8 @@
+namespace OpticalDiskExpAnalyzer.PeakDetection
+{
+    public enum PeakPointType
+    {
+        MAX,
+        MIN
+    }
+}

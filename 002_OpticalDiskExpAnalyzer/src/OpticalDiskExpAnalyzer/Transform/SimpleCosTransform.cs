@@ -1,0 +1,4 @@
+namespace OpticalDiskExpAnalyzer.Transform
+{
+    public delegate double EvaluatedCos(double x);
+}
