@@ -37,12 +37,14 @@ namespace OpticalDiskExpAnalyzer.Reader
                     if (buffer.Length == 0)
                     {
                         eof = true;
+                        binaryReader.Close();
                         return values.ToArray();
                     }
 
                     if (buffer.Length != 4)
                     {
                         eof = true;
+                        binaryReader.Close();
                         throw new Exception("Corrupted stream: Expected 4 bytes to read, Got:" + buffer.Length);
                     }
 

@@ -63,8 +63,6 @@ namespace OpticalDiskExpAnalyzerStandalone.DataStreaming
                         System.IO.FileShare.Read);
                     stream.Close();
 
-                    watcher.EnableRaisingEvents = false;
-
                     Invalidate();
                 }
                 catch (System.IO.IOException)
@@ -132,6 +130,8 @@ namespace OpticalDiskExpAnalyzerStandalone.DataStreaming
 
         private void Invalidate()
         {
+            // this report is replaced by the re-analysis, which watches the file in its place
+            watcher.EnableRaisingEvents = false;
             System.Threading.ThreadPool.QueueUserWorkItem(state =>
             {
                 singlePointAnalyzer.AnalyzePoint(analyzerType, filterWindowSize);
