@@ -21,7 +21,20 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
             }
         }
 
-        public bool CanStopThreadsIfNoTasks { get; set; }
+        private bool canStopThreadsIfNoTasks;
+
+        public bool CanStopThreadsIfNoTasks
+        {
+            get { return canStopThreadsIfNoTasks; }
+            set
+            {
+                lock (lockObject)
+                {
+                    canStopThreadsIfNoTasks = value;
+                    System.Threading.Monitor.PulseAll(lockObject);
+                }
+            }
+        }
 
         public void PostTask(VirtualFile fileName, AnalyzeCallback callback)
         {

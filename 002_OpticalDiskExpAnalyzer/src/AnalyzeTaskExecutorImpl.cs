@@ -16,7 +16,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                 var factory1 = factory;
                 new System.Threading.Thread(() =>
                 {
-                    runningThreads++;
+                    System.Threading.Interlocked.Increment(ref runningThreads);
                     try
                     {
                         try
@@ -27,7 +27,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                                 {
                                     lock (lockObject)
                                     {
-                                        System.Threading.Monitor.Wait(lockObject);
+                                        if (tasks.Count == 0 && !CanStopThreadsIfNoTasks) System.Threading.Monitor.Wait(lockObject);
                                     }
                                 }
 
@@ -36,6 +36,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                                     Task task;
                                     lock (lockObject)
                                     {
+                                        if (tasks.Count == 0) break;
                                         task = tasks.Dequeue();
                                     }
                                     try
@@ -59,8 +60,8 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                     }
                     finally
                     {
-                        runningThreads--;
-                        if (runningThreads == 0 && threadsStoppedListener != null) threadsStoppedListener();
+                        var stillRunning = System.Threading.Interlocked.Decrement(ref runningThreads);
+                        if (stillRunning == 0 && threadsStoppedListener != null) threadsStoppedListener();
                         if (runningThreads < 0) throw new Exception("Stopped threads > started threads?");
                     }
                 }).Start();

@@ -17,7 +17,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
 
         public IList<VirtualDirectory> Directories
         {
-            get { return Directory.GetDirectories(path).Select(s => new FileVirtualDirectoryImpl(s)).Cast<VirtualDirectory>().ToList(); }
+            get { return Directory.GetDirectories(path).OrderBy(s => s, StringComparer.OrdinalIgnoreCase).Select(s => new FileVirtualDirectoryImpl(s)).Cast<VirtualDirectory>().ToList(); }
         }
 
         public string Name
@@ -30,7 +30,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
 
         public IList<VirtualFile> Files
         {
-            get { return Directory.GetFiles(path, "test_*.txt").Select(s => new FileVirtualFileImpl(s)).Cast<VirtualFile>().ToList(); }
+            get { return Directory.GetFiles(path, "test_*.txt").OrderBy(s => s, StringComparer.OrdinalIgnoreCase).Select(s => new FileVirtualFileImpl(s)).Cast<VirtualFile>().ToList(); }
         }
 
         public VirtualDirectory MakeDir(string dirName)

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using OpticalDiskExpAnalyzer.PeakAnalyzer;
 using OpticalDiskExpAnalyzerStandalone.DataStreaming;
@@ -20,13 +21,12 @@ namespace OpticalDiskExpAnalyzerStandalone.Gui
             Text = "Optical Disk Experiment Analyzer";
             Size = new Size(960, 480);
 
-            foreach (var type in Enum.GetValues(typeof(AnalyzerType)))
-            {
-                analyzerTypeBox.Items.Add(type);
-            }
+            analyzerTypeBox.Items.AddRange(Enum.GetValues(typeof(AnalyzerType)).Cast<object>().ToArray());
             analyzerTypeBox.SelectedIndex = 0;
             var analyzeButton = new Button { Text = "Analyze file...", AutoSize = true };
             analyzeButton.Click += (sender, e) => ChooseAndAnalyzeFile();
+            var skyMapButton = new Button { Text = "Sky map...", AutoSize = true };
+            skyMapButton.Click += (sender, e) => new SkyMapForm(AnalyzerType, FilterWindowSize).Show(this);
 
             var toolbar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             toolbar.Controls.Add(new Label { Text = "Analyzer:", AutoSize = true, Anchor = AnchorStyles.Left });
@@ -34,6 +34,7 @@ namespace OpticalDiskExpAnalyzerStandalone.Gui
             toolbar.Controls.Add(new Label { Text = "Filter half-window:", AutoSize = true, Anchor = AnchorStyles.Left });
             toolbar.Controls.Add(filterWindowSizeBox);
             toolbar.Controls.Add(analyzeButton);
+            toolbar.Controls.Add(skyMapButton);
 
             var grid = new DataGridView
             {
