@@ -14,9 +14,9 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
             foreach (var factory in factories)
             {
                 var factory1 = factory;
+                System.Threading.Interlocked.Increment(ref runningThreads);
                 new System.Threading.Thread(() =>
                 {
-                    System.Threading.Interlocked.Increment(ref runningThreads);
                     try
                     {
                         try
