@@ -56,6 +56,16 @@ namespace OpticalDiskExpAnalyzer.Tests
             return sharedReports.DataSource[index];
         }
 
+        /// <summary>
+        /// Edits the first row as the grid does, and waits for its re-analysis to take its place
+        /// </summary>
+        private void EditFirstRow(Action<AnalyzeReport> edit)
+        {
+            var edited = Row(0);
+            edit(edited);
+            WaitUntil(() => Row(0) != edited);
+        }
+
         private static void WaitUntil(Func<bool> condition)
         {
             var end = DateTime.Now.AddSeconds(20);
@@ -106,11 +116,8 @@ namespace OpticalDiskExpAnalyzer.Tests
             mainForm.AnalyzeFile(Write("test_1.txt", 1));
             var analyzed = Row(0);
 
-            analyzed.SampleRate = 1000;
-            WaitUntil(() => Row(0) != analyzed);
-            var resampled = Row(0);
-            resampled.AnalyzerType = AnalyzerType.SQUARE_MIN_PEAK_DETECTOR;
-            WaitUntil(() => Row(0) != resampled);
+            EditFirstRow(row => row.SampleRate = 1000);
+            EditFirstRow(row => row.AnalyzerType = AnalyzerType.SQUARE_MIN_PEAK_DETECTOR);
 
             Assert.Equal(new[] { "test_0.txt", "test_1.txt" }, sharedReports.DataSource.Select(report => report.FileName));
             Assert.Equal(AnalyzerType.SQUARE_MIN_PEAK_DETECTOR, Row(0).AnalyzerType);
@@ -122,12 +129,8 @@ namespace OpticalDiskExpAnalyzer.Tests
         public void AFileWrittenOnDiskIsReanalyzedWithTheSettingsOfItsRow()
         {
             mainForm.AnalyzeFile(Write("test_0.txt", 0.5));
-            var analyzed = Row(0);
-            analyzed.FilterWindowSize = 7;
-            WaitUntil(() => Row(0) != analyzed);
-            var resized = Row(0);
-            resized.AnalyzerType = AnalyzerType.SQUARE_MIN_PEAK_DETECTOR;
-            WaitUntil(() => Row(0) != resized);
+            EditFirstRow(row => row.FilterWindowSize = 7);
+            EditFirstRow(row => row.AnalyzerType = AnalyzerType.SQUARE_MIN_PEAK_DETECTOR);
             var reanalyzed = new List<AnalyzeReport>();
             sharedReports.DataSource.ListChanged += (sender, e) =>
             {

@@ -61,7 +61,6 @@ namespace OpticalDiskExpAnalyzerStandalone.Gui
         public int FilterWindowSize
         {
             get { return (int) filterWindowSizeBox.Value; }
-            set { filterWindowSizeBox.Value = value; }
         }
 
         private void ChooseAndAnalyzeFile()
