@@ -45,10 +45,10 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                                         analyzer.ReadAndAnalyze();
                                         task.callback(new AnalyzeResultImpl(analyzer));
                                     }
-                                    catch
+                                    catch (Exception e)
                                     {
-                                        PostTask(task);
-                                        throw;
+                                        // a file that can't be analyzed is logged, and its worker goes on with the other files
+                                        LoggerInstance.Logger.LogError("Task executor", e);
                                     }
                                 }
                             }

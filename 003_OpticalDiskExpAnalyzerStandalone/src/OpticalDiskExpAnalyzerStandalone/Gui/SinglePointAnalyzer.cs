@@ -54,6 +54,11 @@ namespace OpticalDiskExpAnalyzerStandalone.Gui
                         report = newReport;
                     }
                 }));
+                if (writtenState != WrittenState())
+                {
+                    // written again before the new report watched the file: setting it makes the report ask for its re-analysis
+                    newReport.SampleRate = sampleRate;
+                }
             }
             catch (Exception e)
             {
