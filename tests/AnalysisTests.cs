@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using OpticalDiskExpAnalyzer.Filtering;
 using OpticalDiskExpAnalyzer.PeakAnalyzer;
 using OpticalDiskExpAnalyzer.PeakDetection;
 using Xunit;
@@ -59,6 +60,24 @@ namespace OpticalDiskExpAnalyzer.Tests
             Assert.All(peaks, peak => Assert.Equal(DataFiles.Wave((int) peak.Time, 0.5), peak.Value, 1e-3));
             Assert.Equal(periods - 1, peaks.Count(peak => peak.Type == PeakPointType.MAX && peak.Value > 1.49));
             Assert.Equal(2 * periods, peaks.Count(peak => peak.Type == PeakPointType.MIN && peak.Value < -0.74));
+        }
+
+        [Fact]
+        public void TheFilterGivesTheSameDataForChunksShorterThanItsWindow()
+        {
+            var data = Enumerable.Range(0, 100).Select(i => DataFiles.Wave(i * 20, 0.5)).ToArray();
+            var whole = new SquareMinFilter(HalfWindow);
+            whole.CommitFilter(data);
+            var chunked = new SquareMinFilter(HalfWindow);
+            var filtered = new List<double>();
+
+            for (var i = 0; i < data.Length; i += 3)
+            {
+                chunked.CommitFilter(data.Skip(i).Take(3).ToArray());
+                filtered.AddRange(chunked.FlushFilteredData(false));
+            }
+
+            Assert.Equal(whole.FlushFilteredData(false), filtered);
         }
     }
 }

@@ -61,6 +61,7 @@ namespace OpticalDiskExpAnalyzer.Tests
         {
             public byte[] content;
             public int writes;
+            public bool fails;
             private readonly string path;
 
             public MemoryFile(string path)
@@ -73,6 +74,7 @@ namespace OpticalDiskExpAnalyzer.Tests
                 get { return new MemoryStream(content); }
                 set
                 {
+                    if (fails) throw new IOException("The device is not ready");
                     using (value)
                     {
                         var copy = new MemoryStream();
@@ -130,6 +132,22 @@ namespace OpticalDiskExpAnalyzer.Tests
             Assert.Equal(2, run1.directories["forward"].files["test_0.txt"].writes);
             Assert.Equal(1, run1.directories["forward"].files["test_1.txt"].writes);
             Assert.Equal(1, run1.directories["backward"].files["test_0.txt"].writes);
+        }
+
+        [Fact]
+        public void AFileThatFailedToCopyIsCopiedOnTheNextRun()
+        {
+            var root = DataFiles.NewDirectory();
+            DataFiles.WriteBytes(Path.Combine(root, "test_0.txt"), new byte[] { 1, 2, 3, 4 });
+            var to = new MemoryDirectory("/copy");
+            var target = (MemoryFile) to.CreateFile("test_0.txt");
+            target.fails = true;
+
+            Assert.Throws<IOException>(() => VirtualDirectoryCopier.Copy(new FileVirtualDirectoryImpl(root), to));
+            target.fails = false;
+            VirtualDirectoryCopier.Copy(new FileVirtualDirectoryImpl(root), to);
+
+            Assert.Equal(new byte[] { 1, 2, 3, 4 }, target.content);
         }
     }
 }

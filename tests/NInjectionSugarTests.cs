@@ -73,6 +73,19 @@ namespace OpticalDiskExpAnalyzer.Tests
         }
 
         [Fact]
+        public void AScopeBoundByTypeScopesItsBindings()
+        {
+            var injector = Sugar.CreateInjector(builder =>
+            {
+                builder.Bind<SingletonScope>().AsScope<ObsoleteAttribute>();
+                builder.Bind<FastEngine>().As<Engine>();
+                builder.Bind<Car>().InScope<ObsoleteAttribute>();
+            });
+
+            Assert.Same(injector.GetInstance<Car>(), injector.GetInstance<Car>());
+        }
+
+        [Fact]
         public void HandsAKeyedBindingToAParameter()
         {
             var injector = Sugar.CreateInjector(builder =>
@@ -84,6 +97,7 @@ namespace OpticalDiskExpAnalyzer.Tests
 
             Assert.IsType<FastEngine>(injector.GetInstance<Car>().Engine);
             Assert.IsType<FastEngine>(injector.GetInstanceByKey<Engine>("fast"));
+            Assert.IsType<FastEngine>(injector.GetInstanceByKey<Engine>(string.Concat("fa", "st")));
             Assert.IsType<SlowEngine>(injector.GetInstance<Engine>());
         }
 

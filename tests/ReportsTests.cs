@@ -169,8 +169,9 @@ namespace OpticalDiskExpAnalyzer.Tests
             Assert.Empty(sharedReports.DataSource);
 
             mainForm.AnalyzeFile(Write("test_0.txt", 0.5));
-            Row(0).FilterWindowSize = 40 * DataFiles.SamplesPerPeriod;
-            WaitUntil(() => Error.StartsWith("test_0.txt: Index was outside"));
+            File.Delete(Path.Combine(directory, "test_0.txt"));
+            Row(0).FilterWindowSize = 7;
+            WaitUntil(() => Error.StartsWith("test_0.txt: Could not find file"));
 
             mainForm.AnalyzeFile(Write("test_1.txt", 1));
             Assert.Equal(2, sharedReports.DataSource.Count);

@@ -103,7 +103,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
 
                         if (ignoreSkyMapPoints != null && ignoreSkyMapPoints.ContainsKey(analyzingTime))
                         {
-                            waitingPoints.Enqueue(ignoreSkyMapPoints[analyzingTime]);
+                            lock (lockObject) waitingPoints.Enqueue(ignoreSkyMapPoints[analyzingTime]);
                             i1++;
                             continue;
                         }

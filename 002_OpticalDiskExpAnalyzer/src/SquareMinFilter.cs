@@ -26,16 +26,17 @@ namespace OpticalDiskExpAnalyzer.Filtering
             {
                 if (windowQueue.Count < windowSize)
                 {
-                    while (windowQueue.Count < windowSize)
+                    while (windowQueue.Count < windowSize && i < data.Length)
                     {
                         windowQueue.Enqueue(data[i]);
-                        if (i < halfWindowSize)
+                        if (windowQueue.Count <= halfWindowSize)
                         {
                             filteredData.Add(data[i]);
                         }
                         i++;
                     }
                     i--;
+                    if (windowQueue.Count < windowSize) break;
                 }
                 else
                 {

@@ -25,9 +25,9 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                     ReportProgress (fromFile, toFile, progressReporter, ref currentFile, totalFiles);
                     continue;
                 }
-                toFile.LastWriteTime = fromFile.LastWriteTime;
                 ReportProgress (fromFile, toFile, progressReporter, ref currentFile, totalFiles);
                 CopyWithRetries(fromFile, toFile);
+                toFile.LastWriteTime = fromFile.LastWriteTime;
             }
 
             foreach (var dir in fromDirectory.Directories)

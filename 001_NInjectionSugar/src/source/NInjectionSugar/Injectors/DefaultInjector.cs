@@ -18,11 +18,11 @@ namespace NInjectionSugar.Injectors
 
         public DefaultInjector(InjectionConfig config)
 		{
+		    injectionContext = new InjectorContextImpl(this, null);
 			var injectorBuilder = new ConfigBuilder(this);
 			defaultConfig(injectorBuilder);
 			config(injectorBuilder);
 			injectorBuilder.configure(this);
-		    injectionContext = new InjectorContextImpl(this, null);
 		}
 
         protected virtual InjectionFactory CreateInstantiatingFactory(Type factoryOfType)
@@ -72,7 +72,7 @@ namespace NInjectionSugar.Injectors
 
         public object GetInstanceByKey(object key)
         {
-            return keysToFactories.Single(pair => pair.Key == key).Value.CreateInstance(injectionContext);
+            return keysToFactories.Single(pair => Equals(pair.Key, key)).Value.CreateInstance(injectionContext);
         }
 
 	    protected InjectionContext InjectionContext {
