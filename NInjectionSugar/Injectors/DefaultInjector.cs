@@ -22,7 +22,7 @@ namespace NInjectionSugar.Injectors
 			var injectorBuilder = new ConfigBuilder(this);
 			defaultConfig(injectorBuilder);
 			config(injectorBuilder);
-			injectorBuilder.configure(this);
+			injectorBuilder.Configure(this);
 		}
 
         protected virtual InjectionFactory CreateInstantiatingFactory(Type factoryOfType)
@@ -58,16 +58,16 @@ namespace NInjectionSugar.Injectors
 
         public object GetInstanceByKeyAbstractType(Type key)
         {
-            var inames = keysToFactories.Where(pair => pair.Key is Type && key.IsAssignableFrom((Type) pair.Key)).ToList();
-            if (inames.Count == 0)
+            var matches = keysToFactories.Where(pair => pair.Key is Type && key.IsAssignableFrom((Type) pair.Key)).ToList();
+            if (matches.Count == 0)
             {
                 return null;
             }
-            if (inames.Count != 1)
+            if (matches.Count != 1)
             {
-                throw new InjectionSugarException("Ambigous key resolution: matched: " + inames.Aggregate("", (s, pair) => s + pair.Key));
+                throw new InjectionSugarException("Ambigous key resolution: matched: " + matches.Aggregate("", (s, pair) => s + pair.Key));
             }
-            return inames[0].Value.CreateInstance(injectionContext);
+            return matches[0].Value.CreateInstance(injectionContext);
         }
 
         public object GetInstanceByKey(object key)
@@ -140,7 +140,7 @@ namespace NInjectionSugar.Injectors
 		    }
 
 
-		    public void configure(DefaultInjector injector)
+		    public void Configure(DefaultInjector injector)
 			{
 			    foreach (var scopeBinding in bindings.Where(impl => impl.asScope != null))
 			    {

@@ -1,4 +1,4 @@
 namespace OpticalDiskExpAnalyzer.DataStreaming
 {
-    public delegate void AnalyzeCallback(AnalyzeResult analyzer);
+    public delegate void AnalyzeCallback(AnalyzeResult result);
 }

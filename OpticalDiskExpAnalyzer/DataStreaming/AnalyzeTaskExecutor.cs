@@ -22,6 +22,6 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
             get;
         }
 
-        void PostTask(VirtualFile fileName, AnalyzeCallback callback);
+        void PostTask(VirtualFile file, AnalyzeCallback callback);
     }
 }

@@ -36,9 +36,9 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
             }
         }
 
-        public void PostTask(VirtualFile fileName, AnalyzeCallback callback)
+        public void PostTask(VirtualFile file, AnalyzeCallback callback)
         {
-            PostTask(new Task(fileName, callback));
+            PostTask(new Task(file, callback));
         }
 
         protected void PostTask(Task task)
@@ -55,12 +55,12 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
 
         protected class Task
         {
-            public readonly VirtualFile fileName;
+            public readonly VirtualFile file;
             public readonly AnalyzeCallback callback;
 
-            public Task(VirtualFile fileName, AnalyzeCallback callback)
+            public Task(VirtualFile file, AnalyzeCallback callback)
             {
-                this.fileName = fileName;
+                this.file = file;
                 this.callback = callback;
             }
         }

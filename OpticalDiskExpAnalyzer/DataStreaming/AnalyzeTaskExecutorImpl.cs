@@ -41,7 +41,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                                     }
                                     try
                                     {
-                                        var analyzer = factory1.CreateAnalyzer(task.fileName.Stream);
+                                        var analyzer = factory1.CreateAnalyzer(task.file.Stream);
                                         analyzer.ReadAndAnalyze();
                                         task.callback(new AnalyzeResultImpl(analyzer));
                                     }

@@ -8,10 +8,10 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
 
         static LoggerInstance()
         {
-            var logger1 = new CompositeLogger();
-            logger1.AddLogger("FileLogger", new FileLogger("application.log"));
-            logger1.AddLogger("ConsoleLogger", new TraceLogger());
-            logger = logger1;
+            var compositeLogger = new CompositeLogger();
+            compositeLogger.AddLogger("FileLogger", new FileLogger("application.log"));
+            compositeLogger.AddLogger("ConsoleLogger", new TraceLogger());
+            logger = compositeLogger;
         }
 
         public static Logger Logger

@@ -82,21 +82,21 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                                                           reporter(1, 1);
                                                       };
             waitingPoints = new Queue<SkyMapPoint>();
-            var dirNames = pathToAnalyze.Directories;
+            var lightDirectories = pathToAnalyze.Directories;
 
             var dirNum = 0;
 
             var pointCount = 0;
             var callBackedPointCount = 0;
-            foreach (var lightDirectory in dirNames)
+            foreach (var lightDirectory in lightDirectories)
             {
-                foreach (var dir1 in new[]{0, 1})
+                foreach (var direction in new[]{0, 1})
                 {
-                    var oneAngleDirectory = lightDirectory.GetDirectory(dir1 == 0 ? "forward" : "backward");
+                    var oneAngleDirectory = lightDirectory.GetDirectory(direction == 0 ? "forward" : "backward");
                     if (oneAngleDirectory == null) continue;
 
                     var files = oneAngleDirectory.Files;
-                    var i1 = 0;
+                    var fileIndex = 0;
                     foreach (var file in files)
                     {
                         var analyzingTime = file.LastWriteTime;
@@ -104,26 +104,26 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                         if (ignoreSkyMapPoints != null && ignoreSkyMapPoints.ContainsKey(analyzingTime))
                         {
                             lock (lockObject) waitingPoints.Enqueue(ignoreSkyMapPoints[analyzingTime]);
-                            i1++;
+                            fileIndex++;
                             continue;
                         }
 
                         var dirIndex = dirNum;
-                        var pointIndex = i1;
-                        analyzeTaskExecutor.PostTask(file, analyzer =>
+                        var pointIndex = fileIndex;
+                        analyzeTaskExecutor.PostTask(file, result =>
                                               {
 
                                                   SkyMapPoint skyMapPoint;
                                                   lock (lockObject)
                                                   {
-                                                      skyMapPoint = new SkyMapPoint(analyzingTime, pointIndex, files.Count, dir1 == 0 ? FlowDirection.FORWARD : FlowDirection.BACKWARD, analyzer.Average, analyzer.StandardDeviation, analyzer.PointCount, dirIndex);
+                                                      skyMapPoint = new SkyMapPoint(analyzingTime, pointIndex, files.Count, direction == 0 ? FlowDirection.FORWARD : FlowDirection.BACKWARD, result.Average, result.StandardDeviation, result.PointCount, dirIndex);
                                                       waitingPoints.Enqueue(skyMapPoint);
                                                       callBackedPointCount++;
-                                                      reporter(callBackedPointCount, (dirNames.Count * 2 - dirNum) * files.Count + pointCount);
+                                                      reporter(callBackedPointCount, (lightDirectories.Count * 2 - dirNum) * files.Count + pointCount);
                                                   }
                                                   NotifyListeners(skyMapPoint);
                                               });
-                        i1++;
+                        fileIndex++;
                     }
                     dirNum++;
                     pointCount += files.Count;

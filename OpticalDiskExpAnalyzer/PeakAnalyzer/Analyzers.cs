@@ -8,13 +8,13 @@ namespace OpticalDiskExpAnalyzer.PeakAnalyzer
 {
     public class Analyzers : MarshalByRefObject
     {
-        public static ReaderAndAnalyzerFactory floatReaderAndSquareFilter(int windowSize)
+        public static ReaderAndAnalyzerFactory floatReaderAndSquareFilter(int halfWindowSize)
         {
             return new DelegateImpl(stream =>
                                        new ReaderAndAnalyzerImpl(new FloatReader(stream),
                                                                  new CompoundPeakAnalyzerImpl(new TwoPointPeakAnalyzer(),
                                                                                               new PeakDetectorImpl(),
-                                                                                              new SquareMinFilter(windowSize))));
+                                                                                              new SquareMinFilter(halfWindowSize))));
         }
 
         public static ReaderAndAnalyzerFactory floatReaderSquareFilterAndSquarePeakDetector(int halfWindowSize)
