@@ -13,7 +13,6 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
         {
             foreach (var factory in factories)
             {
-                var factory1 = factory;
                 System.Threading.Interlocked.Increment(ref runningThreads);
                 new System.Threading.Thread(() =>
                 {
@@ -41,7 +40,7 @@ namespace OpticalDiskExpAnalyzer.DataStreaming
                                     }
                                     try
                                     {
-                                        var analyzer = factory1.CreateAnalyzer(task.file.Stream);
+                                        var analyzer = factory.CreateAnalyzer(task.file.Stream);
                                         analyzer.ReadAndAnalyze();
                                         task.callback(new AnalyzeResultImpl(analyzer));
                                     }

@@ -1,6 +1,5 @@
 using System;
 using OpticalDiskExpAnalyzer.PeakAnalyzer;
-using ReaderAndAnalyzer = OpticalDiskExpAnalyzer.PeakAnalyzer.ReaderAndAnalyzer;
 
 namespace OpticalDiskExpAnalyzerStandalone.DataStreaming
 {
@@ -43,7 +42,6 @@ namespace OpticalDiskExpAnalyzerStandalone.DataStreaming
             this.analyzerType = analyzerType;
             this.filterWindowSize = filterWindowSize;
             this.sampleRate = sampleRate;
-            this.singlePointAnalyzer = singlePointAnalyzer;
             initFileWatcher();
         }
 
