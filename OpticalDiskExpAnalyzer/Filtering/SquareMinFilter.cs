@@ -81,7 +81,7 @@ namespace OpticalDiskExpAnalyzer.Filtering
             var M = halfWindowSize;
             double S4 = 0;
             double S2 = 0;
-            var N = (double) (M * 2 + 1);
+            double N = windowSize;
             for (var j = -M; j < M + 1; j++)
             {
                 S2 += Math.Pow(j, 2);
